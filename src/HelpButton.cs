@@ -1,0 +1,48 @@
+using UnityEngine;
+
+/// <summary>
+/// Toggles the pay table on the HelpButtonUp message.
+/// </summary>
+public class HelpButton : MsgReceiver {
+	
+	private PayTable payTable;
+	
+	private bool show;
+		
+	// Use this for initialization
+	void Start () {
+		PostMan.Register(this);
+	}
+	
+	public override bool OnMessage(Msg msg) {
+		
+		switch(msg.type) {
+			case "PayTableReady":
+				if (Debug.isDebugBuild) {
+					Debug.Log(name+"/"+GetType()+" OnMessage: "+msg.type);
+				}
+				payTable = FindObjectOfType(typeof(PayTable)) as PayTable;
+				// The pay table starts hidden; a help press before PayTableReady would hit a null
+				// payTable.
+				payTable.gameObject.SetActive(false);
+				break;
+			
+			case "HelpButtonUp":
+				if (Debug.isDebugBuild) {
+					Debug.Log(name+"/"+GetType()+" OnMessage: "+msg.type);
+				}
+				// Each press flips visibility.
+				show = !show;
+			
+				if (show) {
+					payTable.gameObject.SetActive(true);
+				} 
+				else {
+					payTable.gameObject.SetActive(false);
+				}
+				
+				break;
+		}
+		return false;
+	}
+}
