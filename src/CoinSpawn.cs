@@ -88,7 +88,7 @@ public class CoinSpawn : MsgReceiver {
 			calcSpawnTime = amount*maxWaitTime;
 			calcSpawnTime = calcSpawnTime > maxSpawnTime ? maxSpawnTime : calcSpawnTime;
 			
-			FindObjectOfType<AudioManager>().PlaySound( "69683__sampleuser__coinso2", calcSpawnTime);
+			FindObjectOfType<AudioManager>().PlaySound( "69683__lukaso__coinso2", calcSpawnTime);
 			break;
 		case "CoinButtonUp":	
 			if(Debug.isDebugBuild) Debug.Log(this.name+"/"+this.GetType() + " OnMessage: "+msg.type);

@@ -664,7 +664,7 @@ public class Symbol : MonoBehaviour
 
 		// Only cars beyond the visible slots are moved back to their start pose around the reel.
 		if(localId > parentReel.maxViewSlotNumber-1)  {
-			transform.localPosition = parentReel.zeroPos;
+			transform.position = parentReel.zeroPos;
 			transform.eulerAngles = new Vector3(0,0, parentReel.newAngleOffset - parentReel.angleOffset);
 			transform.RotateAround(transform.position, Vector3.forward, localId * - parentReel.carRaster);
 			transform.Translate(Vector3.right * parentReel.reelRadius);

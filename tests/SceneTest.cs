@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in keeps static state: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Records every message the bus delivers to it.</summary>
+public class Recorder : MsgReceiver
+{
+	public List<string> messages = new List<string>();
+
+	void Start()
+	{
+		PostMan.Register(this);
+	}
+
+	public override bool OnMessage(Msg msg)
+	{
+		messages.Add(msg.type);
+		return false;
+	}
+}
+
+/// <summary>A fresh stand-in for each test, the game's scene as the example builds it, and what it printed.</summary>
+public abstract class SceneTest : IDisposable
+{
+	readonly TextWriter stdout = Console.Out;
+	protected readonly StringWriter output = new StringWriter();
+	protected readonly string prefs = Path.Combine(Path.GetTempPath(), "slot-test-" + Guid.NewGuid() + ".txt");
+	protected Recorder recorder;
+
+	protected SceneTest()
+	{
+		Host.Reset();
+		Console.SetOut(output);
+		Host.SetPrefsFile(prefs);
+	}
+
+	/// <summary>Loads the scene and lets the start-up (fade and intro spin) run out.</summary>
+	protected void Load(float seconds = 12f)
+	{
+		Scene.Load();
+		recorder = new GameObject("recorder").AddComponent<Recorder>();
+		Host.Run(seconds);
+	}
+
+	/// <summary>Reloads the scene from the saved prefs, as a second run of the program.</summary>
+	protected void Restart(float seconds = 12f)
+	{
+		Application.Quit();
+		Host.Reset();
+		Host.SetPrefsFile(prefs);
+		Load(seconds);
+	}
+
+	protected static T Find<T>() where T : UnityEngine.Object
+	{
+		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	protected static Data Data
+	{
+		get { return Find<Data>(); }
+	}
+
+	protected static void Click(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		Assert.True(go != null, "no active object " + name);
+		Host.MouseDown(go);
+		Host.RunFrame();
+		Host.MouseUp(go);
+		Host.RunFrame();
+	}
+
+	/// <summary>Holds the start button for a second and lets the round run out.</summary>
+	protected void Spin(float seconds = 12f)
+	{
+		GameObject start = GameObject.Find("StartButton");
+		Host.MouseDown(start);
+		Host.Run(1f);
+		Host.MouseUp(start);
+		Host.Run(seconds);
+	}
+
+	protected string Screen()
+	{
+		return Program.Screen();
+	}
+
+	public void Dispose()
+	{
+		Console.SetOut(stdout);
+		File.Delete(prefs);
+	}
+}
