@@ -273,7 +273,7 @@ public class BetLineManager : MsgReceiver
             // 60.
             int winEffective = winLineList[ betLineIndex].GetWinAmount() * slotMachine.GetComponent<BetManager>().GetWinMultiplier();
             slotMachine.GetComponent<Data>().IncWin( winEffective);
-            slotMachine.GetComponent<Data>().AddWinToScore();
+            slotMachine.GetComponent<Data>().AddScore( winEffective);
             FindObjectOfType<OnScreenDisplay>().ShowText( string.Empty + winEffective, 0.15f, 1.0f, 0.15f);
         }
 

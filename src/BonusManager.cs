@@ -260,7 +260,7 @@ public class BonusManager : MsgReceiver
             // The coin prize is doubled while any double booster turns remain.
             FindObjectOfType<Data>().IncWin(lapsWin * (this.IsDoubleBooster() ? 2 : 1));
 
-            FindObjectOfType<Data>().AddWinToScore();
+            FindObjectOfType<Data>().AddScore(lapsWin * (this.IsDoubleBooster() ? 2 : 1));
         }
 
         if (strTxt != null)
@@ -342,7 +342,7 @@ public class BonusManager : MsgReceiver
                 int wildBonus = 10;
                 FindObjectOfType<Data>().IncWin(wildBonus * (IsDoubleBooster() ? 2 : 1));
 
-                FindObjectOfType<Data>().AddWinToScore();
+                FindObjectOfType<Data>().AddScore(wildBonus * (IsDoubleBooster() ? 2 : 1));
                 gameState = CHECK_SCATTER;
             }
         }

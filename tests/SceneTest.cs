@@ -86,6 +86,22 @@ public abstract class SceneTest : IDisposable
 		Host.Run(seconds);
 	}
 
+	/// <summary>Puts these symbol types in a row of win fields (0 = the first row), reel by reel.</summary>
+	protected static void Arrange(int row, params string[] symbols)
+	{
+		foreach (Symbol symbol in UnityEngine.Object.FindObjectsOfType<Symbol>())
+		{
+			if (symbol.localId == row) symbol.SetSymbolType(symbols[symbol.reelID]);
+		}
+	}
+
+	/// <summary>Ends a spin with the reels as they stand: win fields, bonus checks, bet lines.</summary>
+	protected static void FinishSpin(float seconds = 6f)
+	{
+		PostMan.SendMessage("AllSpinFinished");
+		Host.Run(seconds);
+	}
+
 	protected string Screen()
 	{
 		return Program.Screen();
