@@ -112,10 +112,10 @@ public class Menus : MsgReceiver {
 		
 		// Before the fourth play session the rate button is hidden, and the other two buttons are
 		// moved a quarter of their collider height toward each other to fill the gap.
-		if( menuName.Equals( "quitMenu") && (GameObject.FindObjectOfType( typeof(Data))as Data).playSessions < 4) {
+		if( menuName.Equals( "quitMenu") && (GameObject.FindObjectOfType( typeof(Data))as Data).playSessions < 4 && FindTransformWithName( currentMenu.transform, "RateButton").gameObject.activeSelf) {
 			Transform t = FindTransformWithName( currentMenu.transform, "RateButton");
-			// This layout change runs on every opening and is never undone, so each later opening
-			// shifts the buttons again.
+			// This layout change runs on the first opening only: the rate button stays hidden, so
+			// later openings skip it and the buttons keep their places.
 			t.gameObject.SetActive(false);
 			
 			t = FindTransformWithName( currentMenu.transform, "MenuCloseButton");

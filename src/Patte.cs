@@ -124,6 +124,7 @@ public class Patte : MsgReceiver {
 			if(ad != null) {
 				ad.Visible = false;
 			}
+			PostMan.SendMessage("QuitGame");
 			break;
 		}
 		return false; // deliver msg
