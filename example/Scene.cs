@@ -218,6 +218,7 @@ public static class Scene
 		Obj("winkelHelper_RightBorder", null, 0f, -16f).transform.eulerAngles = new Vector3(0f, 0f, 72.5f);
 
 		foreach (string symbol in Symbols) Host.AddResource("SymbolsToonGoKarts/" + symbol, SymbolPrefab(symbol));
+		Host.AddResource("SlotObjects/BonusWheel", BonusWheelPrefab());
 		GameObject reelManager = ReelManagerPrefab();
 		Host.AddResource("SlotObjects/ReelManager", reelManager);
 		Object.Instantiate(reelManager).name = reelManager.name;
@@ -298,6 +299,39 @@ public static class Scene
 		BetLineManager manager = betLineManager.AddComponent<BetLineManager>();
 		manager.blendeLinks = Shape("blendeLinks", root.transform, -3f, -2f).AddComponent<StreetBlende>();
 		manager.blendeRechts = Shape("blendeRechts", root.transform, 3f, -2f).AddComponent<StreetBlende>();
+		return root;
+	}
+
+	/// <summary>The bonus wheel prefab: twelve slices in a ring in the x-z plane round the pivot, and the wheel car.</summary>
+	static GameObject BonusWheelPrefab()
+	{
+		GameObject root = Host.NewPrefab("BonusWheel");
+		root.AddComponent<BonusWheel>();
+		Transform pivot = Obj("carWheelPivot", root.transform, 0f, 0f).transform;
+		GameObject carParent = Obj("wheelCarParent", root.transform, 0f, 0f);
+		GameObject wheelCar = Obj("wheelCar", carParent.transform, 1f, 0f);
+		Text("car", wheelCar.transform, "car", 1f, 0f, -1f);
+		wheelCar.AddComponent<Rigidbody>();
+		WheelCar car = wheelCar.AddComponent<WheelCar>();
+		car.carWheelPivot = pivot;
+		car.carPivot = Obj("carPivot", wheelCar.transform, 1f, 0f).transform;
+		car.rayPivot = Obj("rayPivot", wheelCar.transform, 1f, 0f).transform;
+		car.sliceSelector = Obj("sliceSelector", wheelCar.transform, 1.5f, 0f).transform;
+		int layer = LayerMask.NameToLayer("bonusWheel");
+		for (int i = 0; i < 12; i++)
+		{
+			float angle = i * 30f * Mathf.Deg2Rad, x = 3f * Mathf.Cos(angle), z = 3f * Mathf.Sin(angle);
+			string index = (i + 1).ToString("00");
+			GameObject slice = Shape("wheelSlice" + index, root.transform, x, 0f, z);
+			slice.transform.localScale = new Vector3(1.6f, 1f, 1.6f);
+			slice.layer = layer;
+			slice.AddComponent<BoxCollider>();
+			WheelSlice wheelSlice = slice.AddComponent<WheelSlice>();
+			wheelSlice.sliceDefaultColor = Color.white;
+			wheelSlice.numberDefaultColor = Color.white;
+			Text("value", Obj("number", slice.transform, x, 0f, z).transform, "", x, 0f, z);
+			Shape("numberPlate" + index, root.transform, x, 0f, z).GetComponent<MeshRenderer>().enabled = false;
+		}
 		return root;
 	}
 }

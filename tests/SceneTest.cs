@@ -7,7 +7,7 @@ using Xunit;
 // The engine stand-in keeps static state: the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Records every message the bus delivers to it.</summary>
+/// <summary>Records every message the bus delivers to it, with its number if it has one.</summary>
 public class Recorder : MsgReceiver
 {
 	public List<string> messages = new List<string>();
@@ -19,7 +19,7 @@ public class Recorder : MsgReceiver
 
 	public override bool OnMessage(Msg msg)
 	{
-		messages.Add(msg.type);
+		messages.Add(msg.info_int == 0 ? msg.type : msg.type + " " + msg.info_int);
 		return false;
 	}
 }
