@@ -1,10 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The game's start and flow: wakes the message bus, starts the game on the first frame and
-/// turns the other managers' reports into the next step of a round.
+/// The game's start and flow: SlotMachineOld's start (the message bus, InitGame and StartGame on
+/// the first frame), and the next step of a round for each report of the other managers.
 /// </summary>
-public class SlotMachine : MsgReceiver
+public class SlotMachine : SlotMachineOld
 {
 	public float maxIntroTime = 2.0f;
 	public MenuButton startButton;
@@ -13,37 +13,6 @@ public class SlotMachine : MsgReceiver
 	private float startButtonX;
 	private float stopButtonX;
 	private bool intro = true;
-
-	// Awake is called once at prefab instantiate
-	void Awake()
-	{
-		PostMan.Start();
-	}
-
-	// Use this for initialization
-	void Start ()
-	{
-		Application.targetFrameRate = 30;
-		startButtonX = startButton.transform.position.x;
-		stopButtonX = stopButton.transform.position.x;
-		PostMan.Register(this);
-	}
-
-	bool start = true;
-
-	// Update is called once per frame
-	void Update()
-	{
-		PostMan.Update();
-		// Runs only on the first frame, after Start has registered this receiver; InitGame always
-		// goes out before StartGame.
-		if (start == true)
-		{
-			PostMan.SendMessage("InitGame");
-			PostMan.SendMessage("StartGame");
-			start = false;
-		}
-	}
 
 	public float GetMaxIntroTime()
 	{
@@ -67,6 +36,10 @@ public class SlotMachine : MsgReceiver
 		}
 		switch (msg.type)
 		{
+			case "InitGame":
+				startButtonX = startButton.transform.position.x;
+				stopButtonX = stopButton.transform.position.x;
+				break;
 			case "StartGame":
 				PostMan.SendMessage("InitReelManager");
 				break;
