@@ -254,6 +254,10 @@ public class Data : MsgReceiver {
 			mirrorStartButton = temp_mirrorStartButton;
 			bonusWheelMode = temp_bonusWheelMode;
 			motorSound = temp_motorSound;
+			SaveToPlayerPrefs (this.GetType() + "_soundFxOn", soundFxOn);
+			SaveToPlayerPrefs (this.GetType() + "_mirrorStartButton", mirrorStartButton);
+			SaveToPlayerPrefs (this.GetType() + "_bonusWheelMode", bonusWheelMode);
+			SaveToPlayerPrefs (this.GetType() + "_motorSound", motorSound);
 			PostMan.SendMessage ("MirrorStartButton", mirrorStartButton);
 			break;
 		case "SoundFxButtonCheckBox":

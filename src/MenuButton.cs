@@ -109,7 +109,7 @@ public class MenuButton: MsgReceiver {
 		
 		// InitMenu may arrive before Start has run; the flag replays Init here once the child
 		// lists exist.
-		if(enableOnInitMenu && initMenu) {
+		if((enableOnInitMenu || isCheckBox) && initMenu) {
 			this.Init();
 			initMenu = false;
 		}
