@@ -324,6 +324,7 @@ public class ReelManager : MsgReceiver {
 
 	void SpinStop() {
 		gameState = SPIN_STOP;
+		if (stopButtonOn) PostMan.SendMessage("AllReelsStoping");
 		// Maps the speed at button release into 0..1 across minSpeed..maxSpeed and then into a
 		// factor of 3 to 6; a release at 375 with the defaults gives 0.5 and (int)4.5 = 4.
 		float factor = (Mathf.Clamp(speedUpEndSpeed, minSpeed, maxSpeed) - minSpeed) / (maxSpeed - minSpeed);
@@ -469,6 +470,7 @@ public class ReelManager : MsgReceiver {
 				Init();
 				break;
 			}
+			case "IntroSpinFinished":
 			case "RoundFinished":
 			{
 				if (Debug.isDebugBuild) {

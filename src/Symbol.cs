@@ -261,7 +261,7 @@ public class Symbol : MonoBehaviour
 						}
 						else {
 
-							speed += acc * Time.deltaTime;
+							speed = Mathf.Min(speed + acc * Time.deltaTime, parentReel.targetSpeed);
 
 						}
 
