@@ -47,18 +47,18 @@ public static class Program
 				if (words[0] != "up") Host.MouseDown(go);
 				if (words[0] == "click") Host.RunFrame();
 				if (words[0] != "down") Host.MouseUp(go);
-				Host.RunFrame();
+				Host.Run(0.1f); // the few frames the game's messages take to go round
 				break;
 			case "wait":
 				Host.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
 				break;
 			case "key":
 				Host.ReleaseKey(KeyCode.Escape);
-				Host.RunFrame();
+				Host.Run(0.1f);
 				break;
 			case "gui":
 				Host.ClickGuiButton(arg);
-				Host.RunFrame();
+				Host.Run(0.1f);
 				break;
 			case "screen":
 				Console.Write(Screen());
