@@ -45,9 +45,8 @@ public class BonusWheelTest : SceneTest
 	{
 		Load();
 		Data.bonusWheelMode = false;
+		ArrangeNoWin();
 		Arrange(0, "mrGambles", "mrGambles", "orange");
-		Arrange(1, "erdbeere", "banane", "orange");
-		Arrange(2, "erdbeere", "banane", "orange");
 		FinishSpin();
 		Assert.Null(Find<BonusWheel>());
 		Assert.Equal(10, Data.GetWin());

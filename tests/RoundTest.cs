@@ -29,12 +29,6 @@ public class RoundTest : SceneTest
 		Host.MouseUp(go);
 	}
 
-	/// <summary>All nine win fields without a win on any line, a joker or a wild.</summary>
-	static void ArrangeNoWin()
-	{
-		for (int row = 0; row < 3; row++) Arrange(row, "erdbeere", "banane", "orange");
-	}
-
 	[Fact]
 	public void StartShowsFreshDisplaysAndASecondRunGoesOnWhereTheFirstLeftOff()
 	{

@@ -17,12 +17,6 @@ public class NamedReceiver : MsgReceiver
 /// <summary>The rules the round rests on: combos, wilds, bet, credits, bonus caps, prefs, bus.</summary>
 public class RulesTest : SceneTest
 {
-	/// <summary>All nine win fields without a win on any line, a joker or a wild.</summary>
-	static void ArrangeNoWin()
-	{
-		for (int row = 0; row < 3; row++) Arrange(row, "erdbeere", "banane", "orange");
-	}
-
 	[Theory]
 	[InlineData("kirsche", "banane", "orange", 2)]
 	[InlineData("kirsche", "kirsche", "joker", 5)]

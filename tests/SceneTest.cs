@@ -95,6 +95,12 @@ public abstract class SceneTest : IDisposable
 		}
 	}
 
+	/// <summary>All nine win fields without a win on any line, a joker or a wild.</summary>
+	protected static void ArrangeNoWin()
+	{
+		for (int row = 0; row < 3; row++) Arrange(row, "erdbeere", "banane", "orange");
+	}
+
 	/// <summary>Ends a spin with the reels as they stand: win fields, bonus checks, bet lines.</summary>
 	protected static void FinishSpin(float seconds = 6f)
 	{
