@@ -81,6 +81,7 @@ public static class Scene
 		BetManager betManager = slot.AddComponent<BetManager>();
 		betManager.coinLightColorOn = Color.white;
 		betManager.coinLightColorOff = Color.grey;
+		betManager.gameState = 1; // WAIT: bet and start are locked until ReelManagerReady
 		slot.AddComponent<BonusManager>();
 		slot.AddComponent<ComboManager>();
 		slot.AddComponent<Wild>();

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Toggles the pay table on the HelpButtonUp message.
+/// Toggles the pay table on the HelpButtonUp message and hides it when a menu has closed.
 /// </summary>
 public class HelpButton : MsgReceiver {
 	
@@ -31,7 +31,7 @@ public class HelpButton : MsgReceiver {
 				if (Debug.isDebugBuild) {
 					Debug.Log(name+"/"+GetType()+" OnMessage: "+msg.type);
 				}
-				// Each press flips visibility.
+				// Each press flips visibility; a closed menu puts it back to hidden.
 				show = !show;
 			
 				if (show) {
@@ -41,6 +41,11 @@ public class HelpButton : MsgReceiver {
 					payTable.gameObject.SetActive(false);
 				}
 				
+				break;
+			
+			case "PopupWindowClosed":
+				show = false;
+				payTable.gameObject.SetActive(false);
 				break;
 		}
 		return false;

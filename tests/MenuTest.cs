@@ -33,7 +33,7 @@ public class MenuTest : SceneTest
 	}
 
 	[Fact]
-	public void HelpSlidesInWithThePayTableAndSlidesOut()
+	public void HelpSlidesInWithThePayTableAndSlidesOutWithIt()
 	{
 		Load();
 		Click("HelpButton");
@@ -47,8 +47,13 @@ public class MenuTest : SceneTest
 		Assert.Contains("joker | joker | joker | 100", Screen());
 		Open("MenuCloseButton");
 		Assert.False(help.gameObject.activeSelf);
-		Open("HelpButton");
 		Assert.Null(GameObject.Find("PayTable"));
+		Open("HelpButton");
+		Assert.NotNull(GameObject.Find("PayTable"));
+		Escape();
+		Assert.Null(GameObject.Find("PayTable"));
+		Open("HelpButton");
+		Assert.NotNull(GameObject.Find("PayTable"));
 	}
 
 	[Fact]

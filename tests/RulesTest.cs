@@ -58,18 +58,31 @@ public class RulesTest : SceneTest
 		Assert.Equal(5, bet.GetLines());
 	}
 
-	[Fact]
-	public void BetIsLockedWhileTheBonusWheelIsUp()
+	static void TapBetAndStart()
 	{
-		Load();
-		PostMan.SendMessage("BonusWheelReady");
-		Host.RunFrame();
+		int credits = Data.GetScore();
 		Click("CoinButton");
 		Click("LineButton");
 		Click("MaxButton");
 		Click("StartButton");
 		Assert.Equal(1, Find<BetManager>().GetBet());
+		Assert.Equal(credits, Data.GetScore());
+	}
+
+	[Fact]
+	public void BetIsLockedBeforeTheReelsAreReadyAndWhileTheBonusWheelIsUp()
+	{
+		Load(0.5f);
+		TapBetAndStart();
+		Host.Run(12f);
+		Assert.Equal("1", GameObject.Find("displayBet").GetComponent<BetDisplay>().txt.text);
 		Assert.Equal(250, Data.GetScore());
+		Assert.Equal(0, Data.lapsCounter);
+		Spin();
+		Assert.Equal(249 + Data.GetWin(), Data.GetScore());
+		PostMan.SendMessage("BonusWheelReady");
+		Host.RunFrame();
+		TapBetAndStart();
 	}
 
 	[Theory]
