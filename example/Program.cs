@@ -94,8 +94,8 @@ public static class Program
 		List<KeyValuePair<Vector3, string>> row = new List<KeyValuePair<Vector3, string>>();
 		foreach (KeyValuePair<Vector3, string> text in texts.OrderByDescending(t => t.Key.y))
 		{
-			// texts less than a quarter of a world unit apart in height stand in one row
-			if (row.Count > 0 && row[0].Key.y - text.Key.y > UnityEngine.Screen.height / 40f)
+			// texts less than 0.45 world units apart in height stand in one row (cars stopped near a slot too)
+			if (row.Count > 0 && row[0].Key.y - text.Key.y > UnityEngine.Screen.height * 0.045f)
 			{
 				screen += string.Join(" | ", row.OrderBy(t => t.Key.x).Select(t => t.Value)) + "\n";
 				row.Clear();

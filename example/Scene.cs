@@ -253,20 +253,32 @@ public static class Scene
 		car.AddComponent<MeshRenderer>();
 		car.AddComponent<Rigidbody2D>().isKinematic = true;
 		car.AddComponent<HingeJoint2D>();
-		car.AddComponent<CircleCollider2D>().radius = 1f;
-		Obj("carBody", car.transform, 0f, 0f).AddComponent<CircleCollider2D>().radius = 0.8f;
+		// neighbours touch one raster (10 degrees) apart; Symbol adds 0.15 per reel
+		car.AddComponent<CircleCollider2D>().radius = 1.1f;
+		Obj("carBody", car.transform, 0f, 0f).AddComponent<CircleCollider2D>().radius = 0.1f;
 		car.AddComponent<Symbol>();
 		for (int reel = 0; reel < 3; reel++)
 		{
 			Obj("reel0" + (reel + 1), root.transform, 0f, -16f).AddComponent<Reel>().prefab = car;
+			// the two force fields hold a car in the reel's first and last win field (100 and 80 degrees)
 			for (int i = 0; i < 2; i++)
 			{
-				GameObject field = Obj("forceField" + reel + i, root.transform, 0f, -16f);
+				float angle = (100f - 20f * i) * Mathf.Deg2Rad, radius = 12.45f + 2f * reel;
+				GameObject field = Obj("forceField" + reel + i, root.transform, radius * Mathf.Cos(angle), -16f + radius * Mathf.Sin(angle));
 				field.tag = "forceField" + reel;
-				field.AddComponent<CircleCollider2D>().isTrigger = true;
+				field.layer = LayerMask.NameToLayer("forceField" + reel);
+				CircleCollider2D trigger = field.AddComponent<CircleCollider2D>();
+				trigger.isTrigger = true;
+				trigger.radius = 1f; // with a car's inner 0.1 it reaches 1.1, inside ForceField's 1.2
 				field.AddComponent<ForceField>();
 			}
 		}
+		// each reel's cars touch one another, and its fields feel only its cars' inner colliders
+		string[] kinds = { "car", "forceTrigger", "forceField" };
+		for (int a = 0; a < 9; a++)
+			for (int b = 0; b < 9; b++)
+				Host.IgnoreLayerCollision(LayerMask.NameToLayer(kinds[a / 3] + a % 3), LayerMask.NameToLayer(kinds[b / 3] + b % 3),
+					a % 3 != b % 3 || a / 3 + b / 3 != 0 && a / 3 + b / 3 != 3);
 
 		GameObject winfieldManager = Obj("WinfieldManager", root.transform, 0f, 0f);
 		winfieldManager.AddComponent<WinfieldManager>();

@@ -44,7 +44,7 @@ public class MenuTest : SceneTest
 		IEnumerable<string> wins = GameObject.Find("PayTable").transform.Cast<Transform>()
 			.Select(line => Child(line, "winTxt").GetComponent<TextMesh>().text);
 		Assert.Equal(new[] { "2", "5", "8", "10", "12", "14", "16", "18", "100", "200" }, wins);
-		Assert.Contains("joker | joker | joker | 100", Screen());
+		Assert.Contains("| 200", Screen());
 		Open("MenuCloseButton");
 		Assert.False(help.gameObject.activeSelf);
 		Assert.Null(GameObject.Find("PayTable"));

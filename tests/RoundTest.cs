@@ -185,25 +185,21 @@ public class RoundTest : SceneTest
 	}
 
 	[Fact]
-	public void StopButtonHandsTheSpinningReelsToThePhysics()
+	public void StopButtonBringsTheCarsToRestInTheirSlotsAndEndsTheRound()
 	{
 		Load();
-		Hold("StartButton", 1f);
-		Host.Run(0.5f);
+		Hold("StartButton", 3f);
+		Host.Run(0.2f);
 		Assert.True(StopButton.on);
-		float speed = Reels.speed;
+		recorder.messages.Clear();
 		Click("StopButton");
-		Assert.Equal(ReelManager.STOP_BUTTON, Reels.gameState);
-		Assert.All(UnityEngine.Object.FindObjectsOfType<Reel>(), r => Assert.Equal(Reel.STOP_BUTTON, r.gameState));
-		Assert.All(UnityEngine.Object.FindObjectsOfType<Symbol>(), s =>
-		{
-			Assert.Equal(Symbol.STOP_BUTTON, s.gameState);
-			Assert.False(s.rigidbody2D.isKinematic);
-			Assert.True(s.GetComponent<HingeJoint2D>().enabled);
-		});
 		Assert.Contains("[sound] slot_machine_spin_stop_06", output.ToString());
-		Host.Run(5f);
-		Assert.True(Reels.speed < speed / 10, "the cars slow down under the physics' drag");
+		Host.Run(10f);
+		Assert.Contains("RoundFinished", recorder.messages);
+		foreach (Symbol car in UnityEngine.Object.FindObjectsOfType<Symbol>().Where(s => s.localId < 3))
+			Assert.InRange(car.newAngle, 352.5f - 10 * car.localId, 357.5f - 10 * car.localId);
+		Assert.Equal(3, Lanes(Screen()).Length);
+		Assert.Equal(249 + Data.GetWin(), Data.GetScore());
 	}
 
 	[Theory]

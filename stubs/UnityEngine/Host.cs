@@ -31,6 +31,7 @@ namespace UnityEngine
             Resources.entries.Clear();
             PlayerPrefs.Load(null);
             LayerMask.layers.Clear();
+            World2D.Reset();
             Screen.w = 768;
             Screen.h = 1024;
             Debug.isDebugBuild = false;
@@ -80,6 +81,9 @@ namespace UnityEngine
         public static void SetPrefsFile(string path) => PlayerPrefs.Load(path);
         public static void SetScreenSize(int width, int height) { Screen.w = width; Screen.h = height; }
         public static bool QuitRequested => Engine.quit;
+
+        /// <summary>The layer collision matrix: colliders on these two layers neither touch nor trigger.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) => World2D.IgnoreLayerCollision(layer1, layer2, ignore);
     }
 
     internal static class Engine
@@ -123,7 +127,7 @@ namespace UnityEngine
                 Call(b, "Start");
             }
 
-            StepPhysics2D();
+            World2D.Step(dt);
             Broadcast("Update");
             Broadcast("OnGUI");
 
@@ -157,31 +161,6 @@ namespace UnityEngine
         {
             foreach (var c in components.ToArray())
                 if (c is MonoBehaviour b && b.started && b.enabled && b.Alive && b.go.InScene && b.go.ActiveInHierarchy) Call(b, method);
-        }
-
-        /// <summary>Hinged bodies turn about the anchor; free bodies fall, move and are slowed by drag.</summary>
-        static void StepPhysics2D()
-        {
-            foreach (var c in components.ToArray())
-            {
-                if (!(c is Rigidbody2D rb) || rb.isKinematic || !rb.Alive || !rb.go.InScene || !rb.go.ActiveInHierarchy) continue;
-                var t = rb.transform;
-                var hinge = rb.GetComponent<HingeJoint2D>();
-                if (!(hinge is null) && hinge.enabled)
-                {
-                    if (hinge.useMotor) rb.angularVelocity = -hinge.motor.motorSpeed;
-                    else rb.angularVelocity *= Math.Max(0, 1 - dt * rb.angularDrag);
-                    t.RotateAround(t.ToWorld(hinge.anchor), Vector3.forward, rb.angularVelocity * dt);
-                }
-                else
-                {
-                    rb.velocity += new Vector2(0, -9.81f * dt);
-                    rb.velocity *= Math.Max(0, 1 - dt * rb.drag);
-                    rb.angularVelocity *= Math.Max(0, 1 - dt * rb.angularDrag);
-                    t.position += (Vector3)(rb.velocity * dt);
-                    if (rb.angularVelocity != 0) t.RotateAround(t.position, Vector3.forward, rb.angularVelocity * dt);
-                }
-            }
         }
 
         static void Kill(Object o)
