@@ -244,19 +244,26 @@ public class AudioManager : MsgReceiver {
 		for (int i=0;i < soundNames.Length; i++) {
 			string str = soundNames[i];
 			if (soundList.ContainsKey(str)) {
-				soundList[str].volume=(float)Convert.ToDouble(soundNames[i+1]);
+				soundList[str].volume=(float)Convert.ToDouble(soundNames[i+1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 	}
 
 	/// <summary>
-	/// soundFxOn is reread from Data on every message. While muted, every message is ignored,
-	/// including the gameState and wheel changes. Always returns false.
+	/// soundFxOn is reread from Data on every message. While muted, every message stops the loops
+	/// and sets gameState to NOTHING; only the wheel changes are still taken. Always returns false.
 	/// </summary>
 	public override bool OnMessage(Msg msg) {
 		soundFxOn = gameData.soundFxOn;
 		if (!soundFxOn) {
-			return false;
+			gameState = NOTHING;
+			accSpeed.Stop();
+			decSpeed.Stop();
+			stopSound.Stop();
+			spinSound.Stop();
+			if (msg.type != "BonusWheelStart" && msg.type != "BonusWheelFinished") {
+				return false;
+			}
 		}
 
 		switch (msg.type) {

@@ -69,8 +69,10 @@ public class Blende : MonoBehaviour
 
 			if( stateTime >= maxBlendTime)
 			{
-				// After a fade the renderer stays enabled only when it ended fully shown, so a
-				// faded-out overlay stops drawing.
+				// After a fade the alpha is the target, and the renderer stays enabled only when it
+				// ended fully shown, so a faded-out overlay stops drawing.
+				blendColor.a = endAlpha;
+				renderer.material.color = blendColor;
 				renderer.enabled = endAlpha == maxAlpha;
     			gameState = WAIT;
 				

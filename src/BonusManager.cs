@@ -242,6 +242,7 @@ public class BonusManager : MsgReceiver
             {
                 if (gameData.wildBonusCounter >= 99)
                 {//don't add wild -> we have reached max wildBonusScore
+                    gameState = CHECK_WILD;
                     return;
                 }
 

@@ -181,8 +181,11 @@ public class EnterExitStage : MonoBehaviour {
 		case WAIT_BEFORE_START:
 			if ( stateTime > maxWaitOffsetTime ) {
 				// The wait offset is taken out of the show time so the whole cycle keeps its
-				// length, e.g. 5s show with 1.5s offset leaves 3.5s; never below 0.
-				maxShowTime = Mathf.Clamp(maxShowTime -= maxWaitOffsetTime, 0.0f, maxShowTime);
+				// length, e.g. 5s show with 1.5s offset leaves 3.5s; never below 0. A negative
+				// show time (stay until Hide) is kept.
+				if ( maxShowTime >= 0.0f ) {
+					maxShowTime = Mathf.Clamp(maxShowTime -= maxWaitOffsetTime, 0.0f, maxShowTime);
+				}
 				// Zeroed so that calling Show() here goes straight to ENTER instead of waiting
 				// again.
 				maxWaitOffsetTime = 0.0f;

@@ -74,7 +74,15 @@ public class ForceField : MonoBehaviour {
 	
 	public void SetOn(bool on) {
 		collider2D.enabled = on;
-		// Clearing skips the exit reset, so bodies keep the drag they had at that moment.
+		// Bodies still inside get the exit reset before the list is cleared.
+		foreach (KeyValuePair<string, Rigidbody2D> pair in rbList) {
+			if (stopField) {
+				pair.Value.drag = 0.5f;
+				pair.Value.angularDrag = 0.5f;
+				pair.Value.GetComponent<Symbol>().highestPush = 0f;
+				pair.Value.GetComponent<Symbol>().pushDistance = 0f;
+			}
+		}
 		rbList.Clear();
 	}
 }

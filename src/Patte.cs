@@ -93,9 +93,9 @@ public class Patte : MsgReceiver {
 			ad.Visible = true; // Trigger Ad Loading into UnityLayer
 		}
 		else {
-			// The ad is disposed here but the field keeps the reference, so later calls still pass
-			// the null check.
+			// The ad is disposed here and the field let go, so later calls stop at the null check.
 			AdManager.DisposeAd(ad); // Trigger Ad Unloading into UnityLayer
+			ad = null;
 		}
 		
 		if( Debug.isDebugBuild) {

@@ -71,7 +71,7 @@ public class ScoreDisplay : MsgReceiver {
 					Debug.Log(name + "/" + GetType() + " OnMessage: " + msg.type);
 				}
 				// A narrow screen (0.56) gives 0.621 and a 4:3 screen gives 0.85.
-				ScaleIt(GetScaleFactor(0.85f, 0.621f), IN);
+				ScaleIt(GetScaleFactor(0.621f, 0.85f), IN);
 				break;
 			}
 			case "BonusWheelFinished":

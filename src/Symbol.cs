@@ -690,7 +690,7 @@ public class Symbol : MonoBehaviour
 			// Dividing by degrees per radian turns angular speed in deg/s into linear speed at the
 			// anchor radius. E.g. radius 5 gives a factor of -0.0873.
 			rbSpeedFactor = GetComponent<HingeJoint2D>().anchor.x / 57.2958f;
-			rigidbody2D.velocity = rotateVector2D(-Vector2.one, transform.eulerAngles.z).normalized * (speed * rbSpeedFactor);
+			rigidbody2D.velocity = rotateVector2D(-Vector2.up, transform.eulerAngles.z).normalized * (speed * rbSpeedFactor);
 			rigidbody2D.angularVelocity = speed;
 		}
 	}

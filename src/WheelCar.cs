@@ -175,6 +175,7 @@ public class WheelCar : MsgReceiver {
 	private WheelSlice ShowPlate2(string objName, WheelSlice plate) {
 		if(plate == null) {
 			plate = GameObject.Find(objName).GetComponent<WheelSlice>();	
+			plate.Show();
 		}
 		// Hide and Show run only when the slice changes.
 		if(!objName.Equals(plate.name)) {

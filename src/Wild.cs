@@ -163,11 +163,12 @@ public class Wild : MonoBehaviour
 		int index = comboCount - 1;
 		int bool_test = 0;
 		
-		// Works like an odometer: a position only advances when the position to its right holds
-		// "any", which is where that position lands after wrapping.
+		// Works like an odometer: a position only advances when every position to its right held
+		// "any" before this step, which is where a position lands after wrapping.
+		string[] lastLine = (string[])line.Clone();
 		for (int i = index - 1; i >= 0; i--)
 		{
-			if (line[i + 1].Equals("any"))
+			if (System.Array.FindIndex(lastLine, i + 1, symbol => !symbol.Equals("any")) < 0)
 			{
 				line[i] = getNextSymbol(line[i]);
 			}

@@ -198,6 +198,7 @@ public class Winfield : MonoBehaviour
 		GameObject wildSymbolParent = (GameObject)Instantiate(tmpSymbol, winParent.parent.position, winParent.parent.rotation);
 		wildSymbol = wildSymbolParent.transform.GetChild(0);
 		wildSymbol.parent = winParent.parent;
+		Destroy(wildSymbolParent);
 		wildSymbol.localScale = wildSymbol.localScale * FindObjectOfType<ReelManager>().carScale;
 		
 		

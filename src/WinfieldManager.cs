@@ -23,6 +23,7 @@ public class WinfieldManager : MsgReceiver
 	{
 		GameObject[] wfObjs = GameObject.FindGameObjectsWithTag("winfield");
 		ReelManager rm = FindObjectOfType<ReelManager>();
+		winfieldList.Clear();
 		foreach(GameObject wfObj in wfObjs)
 		{
 			Winfield wfScript = wfObj.GetComponent<Winfield>();

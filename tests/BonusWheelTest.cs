@@ -18,6 +18,7 @@ public class BonusWheelTest : SceneTest
 		FinishSpin(10f);
 		Assert.NotNull(Find<BonusWheel>());
 		Assert.Null(Find<ReelManager>());
+		Assert.Equal(0.85f, GameObject.Find("scoreDisplay").transform.localScale.x, 3);
 		Assert.Contains("BonusWheelReady", recorder.messages);
 		Click("CoinButton");
 		Assert.Equal(1, Find<BetManager>().GetCoins());

@@ -79,6 +79,35 @@ public class MenuTest : SceneTest
 		Assert.False(Data.soundFxOn);
 	}
 
+	static void FlipSoundFx()
+	{
+		Open("OptionsButton");
+		Click("SoundFxButton");
+		Open("OkayButton");
+	}
+
+	[Fact]
+	public void SoundFxOffDuringTheWheelSpinSilencesItAndTheReelsSpinAfterIt()
+	{
+		Load();
+		Arrange(0, "mrGambles", "mrGambles", "orange");
+		FinishSpin(10f);
+		Host.MouseDown(GameObject.Find("StartButton"));
+		Host.Run(1f);
+		Host.MouseUp(GameObject.Find("StartButton"));
+		FlipSoundFx();
+		output.GetStringBuilder().Clear();
+		Host.Run(20f);
+		Assert.DoesNotContain("[sound]", output.ToString());
+		Assert.NotNull(Find<ReelManager>());
+		FlipSoundFx();
+		recorder.messages.Clear();
+		output.GetStringBuilder().Clear();
+		Spin();
+		Assert.Contains("RoundFinished", recorder.messages);
+		Assert.Contains("[sound] speedUp_full", output.ToString());
+	}
+
 	[Fact]
 	public void OptionsShowEachSavedStateOnTheFirstOpening()
 	{
@@ -310,5 +339,11 @@ public class MenuTest : SceneTest
 		Assert.Equal(new[] { "onStage", "destoyed" }, owner.calls);
 		Assert.False(stage.renderer.enabled);
 		Assert.Equal(-10f, stage.transform.position.y, 0);
+
+		stage.SetMaxBlendTime(0.5f, 0.5f, -1f, 0.5f); // waits, enters, then stays until Hide
+		stage.Show();
+		Host.Run(5f);
+		Assert.Equal(0f, stage.transform.position.y);
+		Assert.Equal(new[] { "onStage", "destoyed", "onStage" }, owner.calls);
 	}
 }

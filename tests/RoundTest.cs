@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -116,6 +117,7 @@ public class RoundTest : SceneTest
 		Assert.Contains("credits | 310 | last win: 60", Screen());
 		Assert.Equal("60", Find<OnScreenDisplay>().txt.text);
 		Assert.Equal(1, GameObject.Find("betLine1").GetComponent<BetLine>().gameState);
+		Assert.Equal(1f, GameObject.Find("blendeLinks").renderer.material.color.a);
 		Assert.Contains("RoundFinished", recorder.messages);
 		string sounds = output.ToString();
 		foreach (string clip in new[] { "short_flourish_09", "playful_navigation_09", "69683__lukaso__coinso2", "slot_machine_win_24" })
@@ -185,6 +187,22 @@ public class RoundTest : SceneTest
 	}
 
 	[Fact]
+	public void SoundVolumesReadTheSameWhereTheCommaIsTheDecimalSeparator()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Load(0.1f);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+		Assert.Equal(0.3f, UnityEngine.Object.FindObjectsOfType<AudioSource>().Single(s => s.clip.name == "soft_lose_01").volume);
+	}
+
+	[Fact]
 	public void StopButtonBringsTheCarsToRestInTheirSlotsAndEndsTheRound()
 	{
 		Load();
@@ -200,6 +218,18 @@ public class RoundTest : SceneTest
 			Assert.InRange(car.newAngle, 352.5f - 10 * car.localId, 357.5f - 10 * car.localId);
 		Assert.Equal(3, Lanes(Screen()).Length);
 		Assert.Equal(249 + Data.GetWin(), Data.GetScore());
+		Assert.All(UnityEngine.Object.FindObjectsOfType<Symbol>(), car => Assert.Equal(0.5f, car.rigidbody2D.drag));
+	}
+
+	[Fact]
+	public void ACarHandedToThePhysicsGoesOnAlongItsTrack()
+	{
+		Load();
+		Host.MouseDown(GameObject.Find("StartButton"));
+		Host.Run(2f);
+		Symbol car = UnityEngine.Object.FindObjectsOfType<Symbol>().First(s => s.localId == 0);
+		car.SetRigidbody(true);
+		Assert.InRange(Vector2.Angle(car.rigidbody2D.velocity, car.transform.up), 0f, 1f);
 	}
 
 	[Theory]

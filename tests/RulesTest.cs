@@ -105,6 +105,7 @@ public class RulesTest : SceneTest
 	[InlineData(100000, 0, 0, 5000, 0, "*** 5000 ***")]
 	[InlineData(1000, 0, 1, 200, 0, null)]
 	[InlineData(50, 97, 0, 0, 99, "2x WILD BONUS")]
+	[InlineData(50, 99, 0, 0, 99, null)]
 	public void LapMilestonesPayTheirPrizeAndWildSpinsStopAt99(int laps, int wilds, int booster, int win, int wildsAfter, string text)
 	{
 		Load();
