@@ -102,10 +102,10 @@ public class BetLine : MonoBehaviour {
 	/// window is 1/7 to 3/7: flashPos 2/7 gives 0, and 2.5/7 gives 0.5.
 	/// </summary>
 	float CalcFlashFactor(float id, float flashPos) {
-		float tag=1f/7f;
-		float dummy = tag*id;
-		float fromTime = dummy - tag;
-		float toTime = dummy + tag;
+		float slotWidth=1f/7f;
+		float centre = slotWidth*id;
+		float fromTime = centre - slotWidth;
+		float toTime = centre + slotWidth;
 
 		if (flashPos<fromTime) {
 			return 1.0f;
@@ -123,10 +123,10 @@ public class BetLine : MonoBehaviour {
 	}
 
 	void ShowWinfieldWin(Color color, float factor) {
-		int ID=2;
+		int slot=2;
 
 		foreach(Winfield winfield in winfieldList) {
-			winfield.Blink(this, color, CalcFlashFactor(ID++, factor));
+			winfield.Blink(this, color, CalcFlashFactor(slot++, factor));
 		}
 	}
 

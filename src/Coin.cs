@@ -36,8 +36,8 @@ public class Coin : MonoBehaviour {
 	}
 
 	public void Spawn(Transform emitter, float timeFactor){
-		float angle = emitter.renderer.bounds.size.x * 0.5f;
-		transform.position = (emitter.position + new Vector3(Random.Range(-angle, angle),0,0));
+		float halfWidth = emitter.renderer.bounds.size.x * 0.5f;
+		transform.position = (emitter.position + new Vector3(Random.Range(-halfWidth, halfWidth),0,0));
 		rigidbody2D.isKinematic = false;
 		// Aimed within 25 degrees of straight up. Force rises with timeFactor: 350 at 0, up to
 		// 350..800 at 1.
@@ -47,13 +47,13 @@ public class Coin : MonoBehaviour {
 	private Vector2 rotateVector2D(Vector2 vec, float angle){
 		float rad = angle * Mathf.Deg2Rad;
 
-		float u = Mathf.Cos(rad);
-		float v = Mathf.Sin(rad);
+		float cos = Mathf.Cos(rad);
+		float sin = Mathf.Sin(rad);
 
-		float uh = vec.x * u - vec.y * v;
-		float vr = vec.x * v + vec.y * u;
-		vec.x = uh;
-		vec.y = vr;
+		float x = vec.x * cos - vec.y * sin;
+		float y = vec.x * sin + vec.y * cos;
+		vec.x = x;
+		vec.y = y;
 
 		return vec;
 	}

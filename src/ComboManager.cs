@@ -175,8 +175,8 @@ public class ComboManager : MsgReceiver {
             max = comboLength;
         
 		int winAmount = 0;
-		int tmp = 0;
-		int winIndex = -1;
+		int maxWin = 0;
+		int maxWinIndex = -1;
 		int counter = 0;
         
 		for (int i = 0; i < getComboCount(); i++) {
@@ -194,13 +194,13 @@ public class ComboManager : MsgReceiver {
 			
 			if(counter == max) {
 				winAmount = getComboWin(i);
-				if(winAmount > tmp) {
-					tmp = winAmount;
-					winIndex = i;
+				if(winAmount > maxWin) {
+					maxWin = winAmount;
+					maxWinIndex = i;
 				}
 			}
 		}
-		return winIndex;
+		return maxWinIndex;
 
 	}
 

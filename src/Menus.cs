@@ -95,8 +95,8 @@ public class Menus : MsgReceiver {
 	void Show( string menuName, int gameState) {
 		if( ! menuList.ContainsKey( menuName)) {
 			// Menus are set up lazily on first use and cached by name; a name with no matching
-			// child under menuContainer ends in a null reference inside SetupHelpMenu.
-			SetupHelpMenu( menuName);
+			// child under menuContainer ends in a null reference inside SetupMenu.
+			SetupMenu( menuName);
 		}
 		currentMenu = menuList[ menuName];
 		this.gameState = gameState;
@@ -187,7 +187,7 @@ public class Menus : MsgReceiver {
 		return null;
 	}
 	
-	void SetupHelpMenu( string menuName) {
+	void SetupMenu( string menuName) {
 		EnterExitStage eesNew = null;
 		foreach( Transform t in menuContainer.transform) {
 			if( t.name.Equals( menuName)) {

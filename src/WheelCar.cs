@@ -168,11 +168,11 @@ public class WheelCar : MsgReceiver {
 			// Collider, number plate and slice names share a two-character suffix. E.g. a hit on
 			// "xx07" selects "numberPlate07" and "wheelSlice07".
 			numberPlate = ShowPlate("numberPlate" + hit.transform.name.Substring(hit.transform.name.Length - 2), numberPlate);
-			slice = ShowPlate2("wheelSlice" + hit.transform.name.Substring(hit.transform.name.Length - 2), slice);
+			slice = ShowSlice("wheelSlice" + hit.transform.name.Substring(hit.transform.name.Length - 2), slice);
 		}
 	}
 
-	private WheelSlice ShowPlate2(string objName, WheelSlice plate) {
+	private WheelSlice ShowSlice(string objName, WheelSlice plate) {
 		if(plate == null) {
 			plate = GameObject.Find(objName).GetComponent<WheelSlice>();	
 			plate.Show();

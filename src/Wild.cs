@@ -99,10 +99,10 @@ public class Wild : MonoBehaviour
 	
 	private int wildTest(List<int> wildList, string[] comboLine)
 	{
-		int win = 0;
+		int comboIndex = 0;
 		int maxWinIndex = -1;
 		int maxWin = 0;
-		int best_combination;
+		int comboWin;
 		
 		string[] line = new string[wildList.Count];
 		for(int i = 0; i < line.Length; i++)
@@ -124,15 +124,15 @@ public class Wild : MonoBehaviour
 				comboLine[wildList[i]] = line[i];
 			}
 			
-			win = GetComponent<ComboManager>().getIndexByCombo(comboLine);
-			if(win >= 0)
+			comboIndex = GetComponent<ComboManager>().getIndexByCombo(comboLine);
+			if(comboIndex >= 0)
 			{
 				
-				best_combination = GetComponent<ComboManager>().getComboWin(win);
-				if(best_combination > maxWin)
+				comboWin = GetComponent<ComboManager>().getComboWin(comboIndex);
+				if(comboWin > maxWin)
 				{
-					maxWin = best_combination;
-					maxWinIndex = win;
+					maxWin = comboWin;
+					maxWinIndex = comboIndex;
 				}
 			}
 		}
@@ -161,7 +161,7 @@ public class Wild : MonoBehaviour
 	{
 		int comboCount = line.Length;
 		int index = comboCount - 1;
-		int bool_test = 0;
+		int firstPosition = 0;
 		
 		// Works like an odometer: a position only advances when every position to its right held
 		// "any" before this step, which is where a position lands after wrapping.
@@ -177,7 +177,7 @@ public class Wild : MonoBehaviour
 		
 		// Once position 0 wraps back to "any", every symbol assignment has been tried and the
 		// caller's loop stops.
-		if(line[bool_test].Equals("any"))
+		if(line[firstPosition].Equals("any"))
 		{
 			return null;
 		}

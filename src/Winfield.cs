@@ -194,8 +194,8 @@ public class Winfield : MonoBehaviour
 			Debug.Log(GetType() + " SetWild  betLineName " + betLineName + " wildSymbolName " + wildSymbolName);	
 		}
 		Transform winParent = symbol.GetRenderSymbolParentObj();
-		GameObject tmpSymbol = (GameObject)FindObjectOfType<ReelManager>().GetSymbolPrefab(wildSymbolName);
-		GameObject wildSymbolParent = (GameObject)Instantiate(tmpSymbol, winParent.parent.position, winParent.parent.rotation);
+		GameObject wildPrefab = (GameObject)FindObjectOfType<ReelManager>().GetSymbolPrefab(wildSymbolName);
+		GameObject wildSymbolParent = (GameObject)Instantiate(wildPrefab, winParent.parent.position, winParent.parent.rotation);
 		wildSymbol = wildSymbolParent.transform.GetChild(0);
 		wildSymbol.parent = winParent.parent;
 		Destroy(wildSymbolParent);
