@@ -84,14 +84,14 @@ public class BetLine : MonoBehaviour {
 				stateTime=0;
 			} else {
 				flashFactor = stateTime / maxBlinkTime;
-				color=Color.Lerp(UnityEngine.Color.white, activeColor, flashFactor);
+				color=Color.Lerp(Color.white, activeColor, flashFactor);
 			}
 
 			// The start arrow uses slot 1, win fields slots 2 upward and the end arrow slot 5. The
 			// flash sweeps along the line as flashFactor runs from 0 to 1.
 			ShowWinfieldWin(activeColor, flashFactor);
-			ChangeArrowColor(Color.Lerp(UnityEngine.Color.white, activeColor, CalcFlashFactor(1, flashFactor)), START_ARROW);
-			ChangeArrowColor(Color.Lerp(UnityEngine.Color.white, activeColor, CalcFlashFactor(5, flashFactor)), END_ARROW);
+			ChangeArrowColor(Color.Lerp(Color.white, activeColor, CalcFlashFactor(1, flashFactor)), START_ARROW);
+			ChangeArrowColor(Color.Lerp(Color.white, activeColor, CalcFlashFactor(5, flashFactor)), END_ARROW);
 
 			break;
 		}

@@ -104,10 +104,10 @@ public class BetManager : MsgReceiver
     //-------------------------------------------------------------------------
     void LoadBetData()
     {
-		Data data = FindObjectOfType(typeof( Data)) as Data;
+		Data data = FindObjectOfType<Data>();
 		// The PlayerPrefs keys include the object name, so every BetManager stores its own bet.
-		lines = (int) Mathf.Clamp( data.LoadFromPlayerPrefs( name + "_lines", minLines), minLines, maxLines);
-		coins = (int) Mathf.Clamp( data.LoadFromPlayerPrefs( name + "_coins", minCoins), minCoins, maxCoins);
+		lines = Mathf.Clamp( data.LoadFromPlayerPrefs( name + "_lines", minLines), minLines, maxLines);
+		coins = Mathf.Clamp( data.LoadFromPlayerPrefs( name + "_coins", minCoins), minCoins, maxCoins);
     }
 
     //-------------------------------------------------------------------------
@@ -117,7 +117,7 @@ public class BetManager : MsgReceiver
     //-------------------------------------------------------------------------
     void SaveBetData()
     {
-		Data data = FindObjectOfType(typeof( Data)) as Data;
+		Data data = FindObjectOfType<Data>();
         data.SaveToPlayerPrefs( name + "_lines", lines);
         data.SaveToPlayerPrefs( name + "_coins", coins);
     }

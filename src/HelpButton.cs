@@ -21,7 +21,7 @@ public class HelpButton : MsgReceiver {
 				if (Debug.isDebugBuild) {
 					Debug.Log(name+"/"+GetType()+" OnMessage: "+msg.type);
 				}
-				payTable = FindObjectOfType(typeof(PayTable)) as PayTable;
+				payTable = FindObjectOfType<PayTable>();
 				// The pay table starts hidden; a help press before PayTableReady would hit a null
 				// payTable.
 				payTable.gameObject.SetActive(false);

@@ -124,7 +124,7 @@ public class MenuButton: MsgReceiver {
 		}
 		
 		if(isCheckBox) {
-			statusOn = (GameObject.FindObjectOfType( typeof(Data))as Data).LoadOptionsButton( this.name);
+			statusOn = FindObjectOfType<Data>().LoadOptionsButton( this.name);
 			SetCheckBox();
 		}
 	}
@@ -297,7 +297,7 @@ public class MenuButton: MsgReceiver {
 				}
 			
 				if(isCheckBox) {
-					statusOn = (GameObject.FindObjectOfType( typeof(Data))as Data).LoadOptionsButton( this.name);
+					statusOn = FindObjectOfType<Data>().LoadOptionsButton( this.name);
 					SetCheckBox();
 				}
 				// Marks that InitMenu arrived, so that Start can run Init if it has not run yet.

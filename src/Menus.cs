@@ -112,7 +112,7 @@ public class Menus : MsgReceiver {
 		
 		// Before the fourth play session the rate button is hidden, and the other two buttons are
 		// moved a quarter of their collider height toward each other to fill the gap.
-		if( menuName.Equals( "quitMenu") && (GameObject.FindObjectOfType( typeof(Data))as Data).playSessions < 4 && FindTransformWithName( currentMenu.transform, "RateButton").gameObject.activeSelf) {
+		if( menuName.Equals( "quitMenu") && FindObjectOfType<Data>().playSessions < 4 && FindTransformWithName( currentMenu.transform, "RateButton").gameObject.activeSelf) {
 			Transform t = FindTransformWithName( currentMenu.transform, "RateButton");
 			// This layout change runs on the first opening only: the rate button stays hidden, so
 			// later openings skip it and the buttons keep their places.

@@ -16,11 +16,11 @@ public class PriceInfo : MonoBehaviour {
 		Transform marker = GameObject.Find ("priceSizeMarker").transform;
 		maxSize = transform.position.x - marker.position.x;
 
-		txtSize = (float)renderer.bounds.size.x;
+		txtSize = renderer.bounds.size.x;
 		if (txtSize > maxSize) {
 			Vector3 scale = transform.localScale;
 			scale.x *= maxSize / txtSize;
-			factor = (float) maxSize / txtSize;
+			factor = maxSize / txtSize;
 			transform.localScale = scale;
 		}
 	}

@@ -358,7 +358,7 @@ public class Reel : MsgReceiver
             // window; the last symbol must also have passed the left border.
             if (car.localId < 3)
             {
-                if (car.newAngle < (firstScreenSlot - this.carRaster * (float)car.localId) && car.newAngle > (lastScreenSlot - this.carRaster * (float)car.localId))
+                if (car.newAngle < (firstScreenSlot - this.carRaster * car.localId) && car.newAngle > (lastScreenSlot - this.carRaster * car.localId))
                 {
                     checkCount++;
                 }
@@ -461,7 +461,7 @@ public class Reel : MsgReceiver
                         {
                             // The launch delay grows linearly with localId, so localId 0 starts at
                             // once and the last car starts at timeTillLastCar.
-                            indexFactor = (float)car.localId / (float)(symbolList.Length - 1);
+                            indexFactor = (float)car.localId / (symbolList.Length - 1);
 
                             waitTime = timeTillLastCar * indexFactor;
                         }
@@ -539,7 +539,7 @@ public class Reel : MsgReceiver
 				{
 					speed += car.speed;
 				}
-				speed /= (float)symbolList.Length;
+				speed /= symbolList.Length;
 				break;
 			}
         }
@@ -681,7 +681,7 @@ public class Reel : MsgReceiver
                 {
 					// Staggers the reels: intro mode uses 0.1 s, 0.3 s, 0.5 s and so on, otherwise
 					// 2^id / 10 gives 0.1 s, 0.2 s, 0.4 s.
-					float waitFactor = reelManager.introMode ? id * 0.2f + 0.1f : Mathf.Pow(2f, (float) id) / 10;
+					float waitFactor = reelManager.introMode ? id * 0.2f + 0.1f : Mathf.Pow(2f, id) / 10;
 					StartCoroutine(StartEngines(waitFactor, randomFactor));
                     break;
                 }

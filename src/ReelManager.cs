@@ -501,7 +501,7 @@ public class ReelManager : MsgReceiver {
 			float sum = 1;
 			int count = 0;			
 			foreach (KeyValuePair<string, string[]> kvp in reelDataList) {
-				sum *= ((float)symbolCountPerReel[count++] / (float) kvp.Value.Length);
+				sum *= ((float)symbolCountPerReel[count++] / kvp.Value.Length);
 			}
 			if (Debug.isDebugBuild) {
 				Debug.Log(name + " Calculate ... " + symbolType + " prob = " + sum * 100.0f);

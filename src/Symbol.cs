@@ -520,7 +520,7 @@ public class Symbol : MonoBehaviour
 	private void SetStopDrag() {
 		
 		// Drag falls linearly with slot number. Slot 0 gives 0.5 and slot 36 gives 0.25.
-		float factor = 1f-(float)(slotNumber)/(float)(36);
+		float factor = 1f-slotNumber/36f;
 		
 		rigidbody2D.drag = stopDrag * factor + stopDrag;
 		

@@ -194,7 +194,7 @@ public class Winfield : MonoBehaviour
 			Debug.Log(GetType() + " SetWild  betLineName " + betLineName + " wildSymbolName " + wildSymbolName);	
 		}
 		Transform winParent = symbol.GetRenderSymbolParentObj();
-		GameObject wildPrefab = (GameObject)FindObjectOfType<ReelManager>().GetSymbolPrefab(wildSymbolName);
+		GameObject wildPrefab = FindObjectOfType<ReelManager>().GetSymbolPrefab(wildSymbolName);
 		GameObject wildSymbolParent = (GameObject)Instantiate(wildPrefab, winParent.parent.position, winParent.parent.rotation);
 		wildSymbol = wildSymbolParent.transform.GetChild(0);
 		wildSymbol.parent = winParent.parent;
