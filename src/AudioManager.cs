@@ -71,8 +71,7 @@ public class AudioManager : MsgReceiver {
 		}
 		
 		foreach(AudioClip audioClip in audioClips) {
-			AudioSource audioSource;	
-			audioSource = gameObject.AddComponent<AudioSource>();
+			AudioSource audioSource = gameObject.AddComponent<AudioSource>();
 			audioSource.clip  = audioClip;
 			audioSource.playOnAwake = false;
 			soundList.Add(audioClip.name, audioSource);

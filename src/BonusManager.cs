@@ -426,15 +426,15 @@ public class BonusManager : MsgReceiver
 
     public bool IsFreeSpin()
     {
-        return gameData.freeSpinCounter > 0 ? true : false;
+        return gameData.freeSpinCounter > 0;
     }
     public bool IsWildBonus()
     {
-        return gameData.wildBonusCounter > 0 ? true : false;
+        return gameData.wildBonusCounter > 0;
     }
     public bool IsDoubleBooster()
     {
-        return gameData.doubleBoosterCounter > 0 ? true : false;
+        return gameData.doubleBoosterCounter > 0;
     }
 
     private void UpdateFreeSpinDisplay()
@@ -467,7 +467,6 @@ public class BonusManager : MsgReceiver
         PostMan.SendMessage("BonusManagerFinished");
     }
 
-    private static Dictionary<string, int> lookup;
     public override bool OnMessage(Msg msg)
     {
         switch (msg.type)

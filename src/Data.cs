@@ -111,8 +111,7 @@ public class Data : MsgReceiver {
 	}
 	public string LoadFromPlayerPrefs(string dataName, string defaultValue) {
 		if (PlayerPrefs.HasKey (dataName)) {
-			String saveStringValue =  PlayerPrefs.GetString (dataName);
-			return saveStringValue;
+			return PlayerPrefs.GetString (dataName);
 		} else {
 			return defaultValue;
 		}

@@ -167,9 +167,6 @@ public class MenuButton: MsgReceiver {
 	}
 	
 	void Unpressed() {
-		// normalState is computed but never read; the tint depends only on on.
-		bool normalState = on || (!enableOffEqualsPressed && !on);
-		
 		foreach( GameObject o in pressedList) {
 			Show( o, false);
 		}

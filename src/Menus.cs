@@ -201,9 +201,8 @@ public class Menus : MsgReceiver {
 		// The menu starts one full screen height below its final place: an orthographic size of 5
 		// gives a start 10 units lower.
 		float sceneHeight =  camera.orthographicSize * 2;
-		float scaleHeight = sceneHeight;
 	
-		Vector3 scale = Vector3.one * scaleHeight;
+		Vector3 scale = Vector3.one * sceneHeight;
 		
 		// The owner receives the EnterExitStageCallback messages.
 		eesNew.SetOwner( this.gameObject); // all menues are direct childs; so we can use the owner callback to destroy them

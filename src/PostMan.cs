@@ -57,7 +57,6 @@ public static class PostMan {
 	public static void Update () {
 		if (objList.Count == 0)
 			return;
-		int c = 0;
 		foreach (Msg msg in msgList) {
 			if (msg.active) {
 				for (int i = (objList.Count - 1); i >= 0; i--) {
@@ -68,7 +67,6 @@ public static class PostMan {
 						objList.RemoveAt(i);
 						nameList.RemoveAt(i);
 					}
-					c++;
 				}
 				msg.Deactivate();
 			}

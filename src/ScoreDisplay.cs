@@ -58,8 +58,7 @@ public class ScoreDisplay : MsgReceiver {
 		float clampedAspect = Mathf.Clamp(camera.aspect, min_aspect, max_aspect);
 		// Maps an aspect clamped to 0.56..0.75 into 0..1; 0.75 gives max and 0.56 gives min.
 		float factor = 1 - ((max_aspect - clampedAspect) / (max_aspect - min_aspect));
-		float factorScale = ((max - min) * factor) + min;
-		return factorScale;		
+		return ((max - min) * factor) + min;
 	}
 
     public override bool OnMessage(Msg msg) {

@@ -44,7 +44,7 @@ public class ScreenManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		hasParent = transform.parent == null ? false : true;
+		hasParent = transform.parent != null;
 		if (!GetComponent<Camera>()) {
 			ScreenManager cameraScreenManager = camera.GetComponent<ScreenManager>();
 

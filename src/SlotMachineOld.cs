@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 public class SlotMachineOld : MsgReceiver
 {
-	static Dictionary<string, int>  at= null;
-
 	public SlotMachineOld()
 	{
 	}

@@ -360,7 +360,7 @@ public class Symbol : MonoBehaviour
 					isKinematic = true;
 					// Target is the slot for this localId, counted back from the first slot in
 					// carRaster steps.
-					targetAngle =  + parentReel.firstSlotAngle - parentReel.angleOffset - localId * parentReel.carRaster;
+					targetAngle = parentReel.firstSlotAngle - parentReel.angleOffset - localId * parentReel.carRaster;
 					motorSpeed = 50;
 					GetComponent<HingeJoint2D>().useMotor = true;
 

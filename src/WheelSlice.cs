@@ -35,7 +35,7 @@ public class WheelSlice : MonoBehaviour {
 			if(stateTime >= maxBlendTime) {
 				// On timeout no final colour is set; the slice stays visible only after a Show,
 				// since Hide fades toward 0.
-				renderer.enabled = (endAlpha == maxAlpha)?  true : false;
+				renderer.enabled = endAlpha == maxAlpha;
 				gameState = NOTHING;
 			} else {
 				// Ease-out, e.g. halfway (0.5) gives 1 - 0.5³ = 0.875.

@@ -162,7 +162,7 @@ public class Winfield : MonoBehaviour
 	public void SetSymbol(Symbol s)
 	{
 		symbol = s;
-		debugText.GetComponent<TextMesh>().text = symbol.name;
+		debugText.text = symbol.name;
 	}
 	
 	public string GetSymbolType()
