@@ -219,7 +219,7 @@ public class BetManager : MsgReceiver
         else
         {
             coins = minCoins;
-            lines = minCoins;
+            lines = minLines;
         }
 
         betDisplay.SetDisplay( GetBet());

@@ -22,8 +22,8 @@ public class FieldHelper : MonoBehaviour {
 	// gives angle for vector vector 
 	public float GetAngle(Vector2 v1, Vector2 v2) {
 		Vector2 diff = v1 - v2;
-		// The constant turns radians into degrees; negative results are moved into 0..360.
-		float angle = Mathf.Atan2(diff.y, diff.x)*57.29578f;
+		// Negative results are moved into 0..360.
+		float angle = Mathf.Atan2(diff.y, diff.x)*Mathf.Rad2Deg;
 		if (angle < 0)
 			angle += 360;
 		return angle;

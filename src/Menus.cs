@@ -157,12 +157,12 @@ public class Menus : MsgReceiver {
 		switch(msgType) {
 		case "onStage":
 			// The frame rate is 15 while a popup is on stage and 30 once it has closed.
-			Application.targetFrameRate = (5 * 3);
+			Application.targetFrameRate = 15;
 			break;
 		// "destoyed" is the exact text of the callback message and must not be corrected on one
 		// side only.
 		case "destoyed":
-			Application.targetFrameRate = (5 * 6);
+			Application.targetFrameRate = 30;
 			this.gameState = NOTHING;
 			
 			currentMenu.gameObject.SetActive( false);
