@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The jobs of the start issue, played through the scene: press, run, read the displays.</summary>
+/// <summary>The game's rounds, played through the scene: press, run, read the displays.</summary>
 public class RoundTest : SceneTest
 {
 	static ReelManager Reels => Find<ReelManager>();
@@ -243,8 +243,6 @@ public class RoundTest : SceneTest
 		if (debug) Assert.Matches("^FPS: (29|30)$", fps.guiText.text);
 		else Assert.Null(fps);
 	}
-
-	// Faults found while playing the issue, each mended in src/.
 
 	[Fact]
 	public void StopButtonIsWithdrawnWhenTheReelsSlowDown()
