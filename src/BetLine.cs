@@ -98,12 +98,12 @@ public class BetLine : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Returns 1 outside a window of ±1/7 around id/7 and dips to 0 at its centre. For id 2 the
+	/// Returns 1 outside a window of ±1/7 around slot/7 and dips to 0 at its centre. For slot 2 the
 	/// window is 1/7 to 3/7: flashPos 2/7 gives 0, and 2.5/7 gives 0.5.
 	/// </summary>
-	float CalcFlashFactor(float id, float flashPos) {
+	float CalcFlashFactor(float slot, float flashPos) {
 		float slotWidth=1f/7f;
-		float centre = slotWidth*id;
+		float centre = slotWidth*slot;
 		float fromTime = centre - slotWidth;
 		float toTime = centre + slotWidth;
 
